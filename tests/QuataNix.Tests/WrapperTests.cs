@@ -4,7 +4,7 @@ using System.Text;
 using QuataNix;
 using Xunit;
 
-// One test a job, through the wrappers as a caller uses them; .runsettings puts card A1B2C3D4 and a barcode in front of the stand-in.
+// Each test drives the wrappers as a caller does; .runsettings puts card A1B2C3D4 and a barcode in front of the stand-in.
 public class WrapperTests
 {
     static readonly byte[] Uid = { 0xA1, 0xB2, 0xC3, 0xD4 };
